@@ -1,0 +1,67 @@
+using System;
+using UnityEngine;
+using UnityEngine.SocialPlatforms;
+using GooglePlayGames;
+using GooglePlayGames.BasicApi;
+using UniRx;
+
+/// <summary>
+/// Signs in silently at startup and submits each final score to the leaderboard named in remote
+/// config.
+/// </summary>
+public class SocialController : MonoBehaviour
+{
+    private string _leaderboardId;
+
+    protected void Start()
+    {
+
+        SocialAndroidPrepare();
+
+
+        // check if user authenticated
+        Debug.Log(Social.localUser);
+        if (!Social.localUser.authenticated)
+        {
+            Debug.Log("not authenticated");
+            // if not, login
+            PlayGamesPlatform.Instance.Authenticate(OnStartUpLoginCallback, true);
+        }
+
+        // Read once at start, so later remote config changes do not reach score submission.
+        _leaderboardId = SingletonMono<RemoteConfigWrapper>.Instance.GetStringValue("id_leaderboard_main", string.Empty);
+
+        // Score
+        MessageBroker.Default.Receive<HexMatch.GameResult>().Subscribe(result =>
+        {
+            // Scores from games ended while signed out are dropped.
+            if (!Social.localUser.authenticated) return;
+
+            Debug.Log("submit score " + result.Score);
+            
+            Social.ReportScore(result.Score, _leaderboardId, OnScoreSubmitCallback);
+
+        });
+    }
+
+    private static void SocialAndroidPrepare()
+    {
+        // The platform must be initialised and activated before Social calls route to Play Games.
+        var config = new PlayGamesClientConfiguration.Builder()
+            .Build();
+
+        // Activate the Google Play Games platform
+        PlayGamesPlatform.InitializeInstance(config);
+        PlayGamesPlatform.Activate();
+    }
+    
+    private void OnStartUpLoginCallback(bool success, string message)
+    {
+        Debug.Log("login callback" + success + " message : " + message);
+    }
+
+    private void OnScoreSubmitCallback(bool success)
+    {
+        Debug.Log("score submit callback " + success);
+    }
+}
