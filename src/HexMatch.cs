@@ -243,9 +243,7 @@ public class HexMatch : SingletonMono<HexMatch>
         Camera.main.orthographicSize = (750 + (level - 3) * 150) * 1.62f;
 
         score.Value = 0;
-        _maxReached = 0;
         _maxChain = 0;
-        _maxReachedSound = 0;
         
         GameStart message = new GameStart();
         message.NewGame = true;

@@ -28,9 +28,6 @@ public class SocialController : MonoBehaviour
             PlayGamesPlatform.Instance.Authenticate(OnStartUpLoginCallback, true);
         }
 
-        // Read once at start, so later remote config changes do not reach score submission.
-        _leaderboardId = SingletonMono<RemoteConfigWrapper>.Instance.GetStringValue("id_leaderboard_main", string.Empty);
-
         // Score
         MessageBroker.Default.Receive<HexMatch.GameResult>().Subscribe(result =>
         {
@@ -38,7 +35,9 @@ public class SocialController : MonoBehaviour
             if (!Social.localUser.authenticated) return;
 
             Debug.Log("submit score " + result.Score);
-            
+
+            // Read on each submission, so the id fetched from remote config is used.
+            _leaderboardId = SingletonMono<RemoteConfigWrapper>.Instance.GetStringValue("id_leaderboard_main", string.Empty);
             Social.ReportScore(result.Score, _leaderboardId, OnScoreSubmitCallback);
 
         });

@@ -72,9 +72,18 @@ public class SpawnStrategy
         }
     }
 
+    /// <summary>
+    /// Rebases the counters on the board for this step: each colour counts the cells that stay
+    /// (bubble not dirty), so the refills pull the board toward the baseline weights.
+    /// </summary>
     public void InitStep(List<HexCell> allCells)
     {
-        
+        _totalSelected = 0;
+        foreach (var color in _selectedCount.Keys.ToList())
+        {
+            _selectedCount[color] = allCells.Count(c => !c.containedBubble.isDirty && c.colorIndex == color);
+            _totalSelected += _selectedCount[color];
+        }
     }
 
     public int GetRandomColor()

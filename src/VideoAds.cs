@@ -71,8 +71,8 @@ public class VideoAds : MonoBehaviour
             return;
         }
 
-        // Only the time is recorded; the last session is never updated here.
         _lastShownTime = Time.realtimeSinceStartup;
+        _lastShownSession = PlayerPrefs.GetInt("meta_session");
         ShowOptions options = new ShowOptions
         {
             resultCallback = HandleShowResult
