@@ -15,7 +15,6 @@ namespace UnityEngine
             this.y = y;
         }
 
-        public static Vector2 zero => new Vector2(0, 0);
         public static Vector2 one => new Vector2(1, 1);
         public static Vector2 down => new Vector2(0, -1);
 
@@ -90,7 +89,6 @@ namespace UnityEngine
         }
 
         public static Color white => new Color(1, 1, 1);
-        public static Color clear => new Color(0, 0, 0, 0);
 
         public static Color LerpUnclamped(Color x, Color y, float t) =>
             new Color(x.r + (y.r - x.r) * t, x.g + (y.g - x.g) * t, x.b + (y.b - x.b) * t, x.a + (y.a - x.a) * t);
@@ -130,7 +128,6 @@ namespace UnityEngine
         public static float Pow(float f, float p) => (float)Math.Pow(f, p);
         public static float Log(float f, float p) => (float)Math.Log(f, p);
         public static float Ceil(float f) => (float)Math.Ceiling(f);
-        public static float Sin(float f) => (float)Math.Sin(f);
         public static float Atan2(float y, float x) => (float)Math.Atan2(y, x);
         public static int FloorToInt(float f) => (int)Math.Floor(f);
         public static int RoundToInt(float f) => (int)Math.Round(f);

@@ -172,12 +172,10 @@ namespace UnityEngine
     public class Behaviour : Component
     {
         public bool enabled = true;
-        public bool isActiveAndEnabled => enabled && gameObject.activeInHierarchy;
     }
 
     public class MonoBehaviour : Behaviour
     {
-        public void StartCoroutine(System.Collections.IEnumerator routine) => EngineLoop.StartCoroutine(this, routine);
     }
 
     public class Transform : Component
