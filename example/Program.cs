@@ -41,7 +41,7 @@ public static class Program
                     Touch(new Vector2(Screen.width / 2f, 5));
                     break;
                 case "click":
-                    Act(rest, o => o.GetComponent<Button>(), b => b.interactable, b => b.onClick.Invoke());
+                    Act(rest, o => o.GetComponent<Button>(), b => b.onClick.Invoke());
                     break;
                 case "set" when words.Length == 3:
                     Set(words[1], words[2]);
@@ -103,17 +103,17 @@ public static class Program
 
     private static void Set(string name, string value)
     {
-        if (!Act(name, o => o.GetComponent<Slider>(), s => true, s => s.value = float.Parse(value), false)
-            && !Act(name, o => o.GetComponent<Toggle>(), s => true, s => s.isOn = bool.Parse(value), false)
-            && !Act(name, o => o.GetComponent<Dropdown>(), s => true, s => s.value = int.Parse(value), false))
+        if (!Act(name, o => o.GetComponent<Slider>(), s => s.value = float.Parse(value), false)
+            && !Act(name, o => o.GetComponent<Toggle>(), s => s.isOn = bool.Parse(value), false)
+            && !Act(name, o => o.GetComponent<Dropdown>(), s => s.value = int.Parse(value), false))
             Console.WriteLine(name + ": nothing to set");
     }
 
     /// <summary>Acts on the control of the active object NAME, if it has one that is interactable.</summary>
-    private static bool Act<T>(string name, Func<GameObject, T> find, Func<T, bool> usable, Action<T> act, bool report = true) where T : Selectable
+    private static bool Act<T>(string name, Func<GameObject, T> find, Action<T> act, bool report = true) where T : Selectable
     {
         var control = EngineLoop.AllObjects.Where(o => o.name == name && o.activeInHierarchy).Select(find).FirstOrDefault(c => c != null);
-        if (control == null || !usable(control))
+        if (control == null || !control.interactable)
         {
             if (report)
                 Console.WriteLine(name + ": not clickable");
