@@ -25,8 +25,8 @@ public class HexMatch : SingletonMono<HexMatch>
     //game state
     public BoolReactiveProperty isPaused = new BoolReactiveProperty(false);
     /// <summary>
-    /// Starts true so that StartLevel's forced notify of false is the first real state change and
-    /// no game-over fires before a board exists.
+    /// Starts true until StartLevel's forced notify of false; the game-over subscription in Awake
+    /// skips this starting value, so no game-over fires before a board exists.
     /// </summary>
     public BoolReactiveProperty isGameOver = new BoolReactiveProperty(true);
     public IntReactiveProperty score = new IntReactiveProperty(0);
@@ -127,9 +127,10 @@ public class HexMatch : SingletonMono<HexMatch>
 
         _lastGameResult = new GameResult();
         
-        // Runs on every true, including the debug action, so the result and sound can be published
-        // more than once per game.
+        // Runs on every later change to true (not the starting value), including the debug action,
+        // so the result and sound can be published more than once per game.
         isGameOver
+            .SkipLatestValueOnSubscribe()
             .Where(s => s)
             .Subscribe(_ =>
             {

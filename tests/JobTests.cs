@@ -14,6 +14,7 @@ public class JobTests
         string first = new GameProcess().Run("show");
         Assert.Equal(19, Cells(first));
         Assert.Contains("open popups: Tutorial", first);
+        Assert.DoesNotContain("game_over", first);
 
         string resumed = new GameProcess().Board(OnePair).Run("show");
         Assert.Contains("row 2: 32 64 2 2 32", resumed);
