@@ -41,7 +41,8 @@ public static class Program
                     Touch(new Vector2(Screen.width / 2f, 5));
                     break;
                 case "click":
-                    Act(rest, o => o.GetComponent<Button>(), b => b.onClick.Invoke());
+                    if (!Act(rest, o => o.GetComponent<Button>(), b => b.onClick.Invoke(), false))
+                        Act(rest, o => o.GetComponent<Toggle>(), t => t.isOn = !t.isOn);
                     break;
                 case "set" when words.Length == 3:
                     Set(words[1], words[2]);

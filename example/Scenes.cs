@@ -181,7 +181,7 @@ public static class Scenes
 
         var menu = Popup<MenuPopup>("Menu", canvas, registry, true);
         menu.ContinueButton = ButtonObject("ContinueButton", menu.transform).GetComponent<Button>();
-        var sound = ButtonObject("SoundToggle", menu.transform, typeof(Toggle), typeof(SoundToggleButton)).GetComponent<SoundToggleButton>();
+        var sound = Make("SoundToggle", menu.transform, typeof(Toggle), typeof(SoundToggleButton)).GetComponent<SoundToggleButton>();
         sound.TargetImage = Add<Image>("SoundIcon", sound.transform);
         sound.SpriteOn = new Sprite { name = "sound_on" };
         sound.SpriteOff = new Sprite { name = "sound_off" };

@@ -17,7 +17,7 @@ public class BannerAd : MonoBehaviour
 
         MobileAds.Initialize(app_id);
 
-        MessageBroker.Default.Receive<RemoteConfigUpdated>().Subscribe(_ => UpdateConfig());
+        MessageBroker.Default.Receive<RemoteConfigUpdated>().Subscribe(_ => UpdateConfig()).AddTo(this);
         // Called once directly so the flag holds the current remote value before the combined
         // stream is built.
         UpdateConfig();

@@ -18,8 +18,8 @@ public class EventLogger : MonoBehaviour
     {
         // Subscribed in Awake so a GameStart published during another object's Start is not
         // missed.
-        MessageBroker.Default.Receive<HexMatch.GameStart>().Subscribe(OnNewGame);
-        MessageBroker.Default.Receive<HexMatch.GameResult>().Subscribe(OnGameOver);
+        MessageBroker.Default.Receive<HexMatch.GameStart>().Subscribe(OnNewGame).AddTo(this);
+        MessageBroker.Default.Receive<HexMatch.GameResult>().Subscribe(OnGameOver).AddTo(this);
     }
 
     protected void Start()

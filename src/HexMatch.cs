@@ -244,6 +244,8 @@ public class HexMatch : SingletonMono<HexMatch>
         Camera.main.orthographicSize = (750 + (level - 3) * 150) * 1.62f;
 
         score.Value = 0;
+        gameTime.Value = 0;
+        lastMoveTime.Value = 0;
         _maxChain = 0;
         
         GameStart message = new GameStart();
@@ -303,7 +305,7 @@ public class HexMatch : SingletonMono<HexMatch>
         point0 = HexHelper.offsetToAxial(middleOffset);
         mid = HexHelper.axialToScreen(point0, sideLength);
         
-        // Spawns draw from the first spawnColor indices while the counters cover one index more.
+        // Spawns draw from indices 0 to spawnColor, the same indices the counters cover.
         SpawnColorStrategy.Init(spawnColor.Value + 1, spawnColor.Value);
         
         int maxStart = 0;

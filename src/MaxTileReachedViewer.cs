@@ -9,7 +9,7 @@ public class MaxTileReachedViewer : MonoBehaviour
 
     protected void Start()
     {
-        MessageBroker.Default.Receive<HexMatch.GameResult>().Subscribe(UpdateVisual);
+        MessageBroker.Default.Receive<HexMatch.GameResult>().Subscribe(UpdateVisual).AddTo(this);
         // Draws the last stored result now, because the broker only delivers results published
         // after this subscription.
         UpdateVisual(HexMatch.Instance.GetLastGameResult());

@@ -25,7 +25,7 @@ public class PopupController : MonoBehaviour
             p.Popup.PopupName = p.PopupName;
             // Adding a name twice throws, so each popup name may be registered only once.
             _availablePopups.Add(p.PopupName, p.Popup);
-        });
+        }).AddTo(this);
 
         MessageBroker.Default.Receive<PopupMessage>().Subscribe(p =>
         {
@@ -44,7 +44,7 @@ public class PopupController : MonoBehaviour
                 default:
                     break;
             }
-        });
+        }).AddTo(this);
 
         ClickBlocker.OnClickAsObservable().Subscribe(_ =>
         {
@@ -59,12 +59,12 @@ public class PopupController : MonoBehaviour
             {
                 ActivePopups.Remove(p);
             });
-        });
+        }).AddTo(this);
 
         MessageBroker.Default.Receive<HexMatch.GameResult>().Subscribe(_ =>
         {
             MessageBroker.Default.Publish(new PopupMessage {Name = "NoMoves"});
-        });
+        }).AddTo(this);
     }
 
     protected void Start()
@@ -93,7 +93,7 @@ public class PopupController : MonoBehaviour
     {
         // Deactivation by any route removes the popup from the stack, which keeps the list in step
         // with what is visible.
-        p.Value.OnDisableAsObservable().Subscribe(_ =>
+        p.Value.OnDisableAsObservable().Take(1).Subscribe(_ =>
         {
             ActivePopups.Remove(p.Value);
         });

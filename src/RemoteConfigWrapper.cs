@@ -38,7 +38,7 @@ public class RemoteConfigWrapper : SingletonMono<RemoteConfigWrapper>
         Task fetchTask = FirebaseRemoteConfig.FetchAsync();
         fetchTask.ContinueWith(t => 
         {
-            if (t.IsCompleted)
+            if (t.Status == TaskStatus.RanToCompletion)
             {
                 FirebaseRemoteConfig.ActivateFetched();
                 // Published only after activation, so listeners reading values on receipt see the
@@ -53,21 +53,25 @@ public class RemoteConfigWrapper : SingletonMono<RemoteConfigWrapper>
     /// </summary>
     public int GetIntValue(string configName, int defaultValue = 0)
     {
-        return (int)FirebaseRemoteConfig.GetValue(configName).LongValue;
+        ConfigValue value = FirebaseRemoteConfig.GetValue(configName);
+        return value.Source == ValueSource.StaticValue ? defaultValue : (int)value.LongValue;
     }
 
     public float GetFloatValue(string configName, float defaultValue = 0.0f)
     {
-        return (float)FirebaseRemoteConfig.GetValue(configName).DoubleValue;
+        ConfigValue value = FirebaseRemoteConfig.GetValue(configName);
+        return value.Source == ValueSource.StaticValue ? defaultValue : (float)value.DoubleValue;
     }
 
     public bool GetBooleanValue(string configName, bool defaultValue = false)
     {
-        return FirebaseRemoteConfig.GetValue(configName).BooleanValue;
+        ConfigValue value = FirebaseRemoteConfig.GetValue(configName);
+        return value.Source == ValueSource.StaticValue ? defaultValue : value.BooleanValue;
     }
 
     public string GetStringValue(string configName, string defaultValue = "")
     {
-        return FirebaseRemoteConfig.GetValue(configName).StringValue;
+        ConfigValue value = FirebaseRemoteConfig.GetValue(configName);
+        return value.Source == ValueSource.StaticValue ? defaultValue : value.StringValue;
     }
 }

@@ -13,7 +13,7 @@ public class ShopButton : MonoBehaviour {
         MessageBroker.Default.Receive<RemoteConfigUpdated>().Subscribe(_ =>
         {
             UpdateState();
-        });
+        }).AddTo(this);
     }
 
     private void UpdateState()

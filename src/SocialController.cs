@@ -40,7 +40,7 @@ public class SocialController : MonoBehaviour
             _leaderboardId = SingletonMono<RemoteConfigWrapper>.Instance.GetStringValue("id_leaderboard_main", string.Empty);
             Social.ReportScore(result.Score, _leaderboardId, OnScoreSubmitCallback);
 
-        });
+        }).AddTo(this);
     }
 
     private static void SocialAndroidPrepare()

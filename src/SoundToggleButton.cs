@@ -11,7 +11,7 @@ public class SoundToggleButton : MonoBehaviour
 
     protected void Start ()
     {
-        GetComponent<Button>().OnClickAsObservable().Subscribe(_ =>
+        GetComponent<Toggle>().onValueChanged.AsObservable().Subscribe(_ =>
         {
             // Flips the sound setting; the sprite follows through the subscription below.
             SingletonMono<SoundController>.Instance.SoundOn.Value ^= true;

@@ -90,9 +90,8 @@ public class SpawnStrategy
     {
         if (Mathf.Approximately(_totalSelected, 0))
         {
-            // Range with ints excludes the upper bound, so the first pick never uses
-            // _maxColorIndex.
-            int i = UnityEngine.Random.Range(_minColorIndex, _maxColorIndex);
+            // Range with ints excludes the upper bound, hence the + 1 to include _maxColorIndex.
+            int i = UnityEngine.Random.Range(_minColorIndex, _maxColorIndex + 1);
             
             _totalSelected = 1;
             _selectedCount[i] = 1;
@@ -109,7 +108,7 @@ public class SpawnStrategy
         if (candidate.Count == 0)
         {
             Debug.Log("fallback");
-            color = UnityEngine.Random.Range(_minColorIndex, _maxColorIndex);
+            color = UnityEngine.Random.Range(_minColorIndex, _maxColorIndex + 1);
         }
         else
         {

@@ -31,7 +31,7 @@ public class VideoAds : MonoBehaviour
                 ShowVideo();
             });
 
-        MessageBroker.Default.Receive<RemoteConfigUpdated>().Subscribe(_ => UpdateConfig());
+        MessageBroker.Default.Receive<RemoteConfigUpdated>().Subscribe(_ => UpdateConfig()).AddTo(this);
         UpdateConfig();
     }
 

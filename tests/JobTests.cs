@@ -60,11 +60,12 @@ public class JobTests
     }
 
     [Fact]
-    public void RestartDealsANewBoardDeletesTheSaveAndCountsASession()
+    public void RestartDealsANewBoardDeletesTheSaveResetsTheClockAndCountsASession()
     {
-        var game = new GameProcess().Board(OnePair);
-        string output = After(game.Run("click RestartButton;show"), "click RestartButton");
+        var game = new GameProcess().Board(OnePair, "\"DataVersion\":1,\"Move\":1,\"GameTime\":100");
+        string output = After(game.Run("click RestartButton;wait 1;show"), "click RestartButton");
         Assert.DoesNotContain("row 2: 32 64 2 2 32", output);
+        Assert.Matches(@"TimeText: 00:0\d", Shown(output));
         Assert.Contains("event game_start: session=3", output);
         Assert.False(File.Exists(game.SavePath));
     }

@@ -50,17 +50,26 @@ namespace Firebase.RemoteConfig
         public static ConfigValue GetValue(string key)
         {
             if (_active != null && _active.TryGetValue(key, out object value))
-                return new ConfigValue(value);
-            return new ConfigValue(_defaults.TryGetValue(key, out value) ? value : null);
+                return new ConfigValue(value, ValueSource.RemoteValue);
+            return _defaults.TryGetValue(key, out value) ? new ConfigValue(value, ValueSource.DefaultValue) : new ConfigValue(null, ValueSource.StaticValue);
         }
+    }
+
+    /// <summary>StaticValue: neither fetched nor a default.</summary>
+    public enum ValueSource
+    {
+        StaticValue,
+        DefaultValue,
+        RemoteValue
     }
 
     public struct ConfigValue
     {
         private readonly string _text;
 
-        internal ConfigValue(object value)
+        internal ConfigValue(object value, ValueSource source)
         {
+            Source = source;
             _text = value switch
             {
                 null => "",
@@ -70,6 +79,7 @@ namespace Firebase.RemoteConfig
             };
         }
 
+        public ValueSource Source { get; }
         public string StringValue => _text ?? "";
         public bool BooleanValue => bool.TryParse(StringValue, out bool b) ? b : StringValue == "1";
         public double DoubleValue => double.TryParse(StringValue, NumberStyles.Float, CultureInfo.InvariantCulture, out double d) ? d : 0;

@@ -23,6 +23,15 @@ namespace UniRx
                 return Disposable.Create(() => button.onClick.RemoveListener(call));
             }));
 
+        /// <summary>Changes only.</summary>
+        public static ReactiveStream<T> AsObservable<T>(this UnityEvent<T> unityEvent) =>
+            new(Rx.Create<T>(observer =>
+            {
+                UnityAction<T> call = observer.OnNext;
+                unityEvent.AddListener(call);
+                return Disposable.Create(() => unityEvent.RemoveListener(call));
+            }));
+
         /// <summary>These three give the current value first, then changes.</summary>
         public static ReactiveStream<float> OnValueChangedAsObservable(this Slider slider) =>
             FromEvent(slider.onValueChanged, () => slider.value);

@@ -38,6 +38,8 @@ namespace UniRx
 
         public ReactiveStream<T> Where(Func<T, bool> predicate) => new(Rx.Where(this, predicate));
 
+        public ReactiveStream<T> Take(int count) => new(Rx.Take(this, count));
+
         /// <summary>Subscribes to second only once this completes.</summary>
         public ReactiveStream<T> Concat(IObservable<T> second) => new(Rx.Concat(this, second));
 

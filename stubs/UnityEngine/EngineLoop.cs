@@ -1,6 +1,6 @@
 // Stand-in for the Unity player loop: not Unity. Sends the script messages (Awake, OnEnable, Start,
-// Update, OnDisable, OnApplicationPause, OnApplicationQuit), runs coroutines and end-of-frame
-// destroys, and is the host side the example drives: Frame, Run, SendToAll, Quit.
+// Update, OnDisable, OnDestroy, OnApplicationPause, OnApplicationQuit), runs coroutines and
+// end-of-frame destroys, and is the host side the example drives: Frame, Run, SendToAll, Quit.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -181,7 +181,11 @@ namespace UnityEngine
             gameObject.IsDestroyed = true;
             Objects.Remove(gameObject);
             foreach (var component in gameObject.Components)
+            {
                 component.IsDestroyed = true;
+                if (component.Awoken)
+                    Send(component, "OnDestroy");
+            }
             foreach (var child in gameObject.transform.Children)
                 MarkDestroyed(child.gameObject);
         }
