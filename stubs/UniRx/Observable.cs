@@ -43,12 +43,6 @@ namespace UniRx
             FromEvent(dropdown.onValueChanged, () => dropdown.value);
 
         private static ReactiveStream<T> FromEvent<T>(UnityEvent<T> unityEvent, Func<T> current) =>
-            new(Rx.Create<T>(observer =>
-            {
-                UnityAction<T> call = observer.OnNext;
-                observer.OnNext(current());
-                unityEvent.AddListener(call);
-                return Disposable.Create(() => unityEvent.RemoveListener(call));
-            }));
+            new(Rx.Defer(() => Rx.StartWith(unityEvent.AsObservable(), current())));
     }
 }
