@@ -105,8 +105,7 @@ public class DebugUI : MonoBehaviour {
     static string GetElapsedString(float elapsedSecond) {
         // The value is truncated to whole seconds, and Minutes drops hours, so 3725 s shows 02:05.
         var ts = new System.TimeSpan(0, 0, 0, (int)elapsedSecond);
-        var txt = string.Format("{0:00}:{1:00}", ts.Minutes, ts.Seconds);
-        return txt;
+        return string.Format("{0:00}:{1:00}", ts.Minutes, ts.Seconds);
     }
 
     enum SpawnStrategy {

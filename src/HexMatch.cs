@@ -324,7 +324,7 @@ public class HexMatch : SingletonMono<HexMatch>
                 // Positions are relative to the board centre, so rootObject sits at the middle.
                 point -= mid;
 
-                obj = Instantiate (GameSettings.HexCellPrefab, rootObject) as GameObject;
+                obj = Instantiate (GameSettings.HexCellPrefab, rootObject);
                 obj.transform.localPosition = point;
 
                 Vector2 offsetPoint = new Vector2 (i, j);
@@ -336,7 +336,7 @@ public class HexMatch : SingletonMono<HexMatch>
                 allCells.Add (hc);
                 _cachedCells.Add(obj.name, hc);
 
-                obj = Instantiate (GameSettings.BubblePrefab, rootObject) as GameObject;
+                obj = Instantiate (GameSettings.BubblePrefab, rootObject);
                 obj.transform.localPosition = point;
                 var bubble = obj.GetComponent<Bubble>();
                 bubble.name = "bubble" + i + "_" + j;

@@ -19,7 +19,6 @@ public class ShareButton : MonoBehaviour
         // The object is shown for the screenshot and hidden again in the share callback.
         ScreenShotObject.SetActive(true);
 
-        var score = SingletonMono<HexMatch>.Instance.score.Value;
         var text = "Ha ha ha!";
 
         NativeShare.Instance.ShareScreenshotWithText(text, Application.productName, () => { ScreenShotObject.SetActive(false); });
