@@ -414,18 +414,17 @@ public class HexMatch : SingletonMono<HexMatch>
 
         //BFS
         Vector2 p0;
-        Vector2 p2;
-        HexCell p0C;
+        Vector2 p0Offset;
+        HexCell p0Cell;
 
-        // Used as a queue: items are read from index 0 and removed after their neighbours are
-        // added, giving breadth-first order and range equal to the step distance from the tapped
-        // cell.
-        var stack = new List<Vector2> ();
-        stack.Add (hc.axialCoordinate);
+        // Items are read from index 0 and removed after their neighbours are added, giving
+        // breadth-first order and range equal to the step distance from the tapped cell.
+        var queue = new List<Vector2> ();
+        queue.Add (hc.axialCoordinate);
 
-        while (stack.Count > 0)
+        while (queue.Count > 0)
         {
-            p0 = stack[0];
+            p0 = queue[0];
             var pCell = GetCellFromOffset(HexHelper.axialToOffset(p0));
             List<Vector2> neighbours = HexHelper.getNeighbors (p0);
 
@@ -437,28 +436,28 @@ public class HexMatch : SingletonMono<HexMatch>
                     && cell.containedBubble.GetBubbleColor() == currentLineColor)
                 .ToList();
             
-            foreach (var hc3 in neighbourCells)
+            foreach (var neighbourCell in neighbourCells)
             {
-                hc3.range = pCell.range + 1;
-                hc3.parent = pCell;
-                hc3.highLightBase();
-                selectedCells.Add (hc3);
-                stack.Add (hc3.axialCoordinate);
+                neighbourCell.range = pCell.range + 1;
+                neighbourCell.parent = pCell;
+                neighbourCell.highLightBase();
+                selectedCells.Add (neighbourCell);
+                queue.Add (neighbourCell.axialCoordinate);
             }
 
-            p0 = stack[0];
-            p2 = HexHelper.axialToOffset (p0);
-            p0C = GetCellFromOffset (p2);
+            p0 = queue[0];
+            p0Offset = HexHelper.axialToOffset (p0);
+            p0Cell = GetCellFromOffset (p0Offset);
 
-            if (!p0C.isHighlighted) {
-                Debug.Log ("any escapee??", p0C);
-                if (p0C.containedBubble.GetBubbleColor () == currentLineColor) {
-                    selectedCells.Add (p0C);
-                    p0C.highLightBase ();
+            if (!p0Cell.isHighlighted) {
+                Debug.Log ("any escapee??", p0Cell);
+                if (p0Cell.containedBubble.GetBubbleColor () == currentLineColor) {
+                    selectedCells.Add (p0Cell);
+                    p0Cell.highLightBase ();
                 }
             }
 
-            stack.Remove (p0);
+            queue.Remove (p0);
         }
         
         userInputEnabled = false;
