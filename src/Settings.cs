@@ -4,13 +4,13 @@ using UnityEngine;
 [CreateAssetMenu(fileName = "Settings.asset", menuName = "Settings")]
 public class Settings : ScriptableObject
 {
-    /// <summary>
-    /// Colors order sets the value index used for merging and scoring.
-    /// </summary>
     [Header("Prefabs")]
     public GameObject BubblePrefab;
     public GameObject HexCellPrefab;
     
+    /// <summary>
+    /// Colors order sets the value index used for merging and scoring.
+    /// </summary>
     [Header("Colors")]
     public List<Color> Colors;
 
